@@ -1,0 +1,20 @@
+using System.Web.UI;
+
+// The embedded front-end files that WebResource.axd serves (see SpartansControls.csproj).
+[assembly: WebResource("SpartansControls.js.jquery.min.js", "text/javascript")]
+[assembly: WebResource("SpartansControls.js.bootstrapfilestyle.js", "text/javascript")]
+[assembly: WebResource("SpartansControls.js.select2.min.js", "text/javascript")]
+[assembly: WebResource("SpartansControls.js.select2.min.css", "text/css")]
+[assembly: WebResource("SpartansControls.DT.bootstrap-datetimepicker.js", "text/javascript")]
+[assembly: WebResource("SpartansControls.DT.base.css", "text/css", PerformSubstitution = true)]
+[assembly: WebResource("SpartansControls.fonts.style.fonts.min.css", "text/css", PerformSubstitution = true)]
+[assembly: WebResource("SpartansControls.fonts.glyphicons-halflings-regular.eot", "application/vnd.ms-fontobject")]
+[assembly: WebResource("SpartansControls.fonts.glyphicons-halflings-regular.svg", "image/svg+xml")]
+[assembly: WebResource("SpartansControls.fonts.glyphicons-halflings-regular.ttf", "font/ttf")]
+[assembly: WebResource("SpartansControls.fonts.glyphicons-halflings-regular.woff", "font/woff")]
+[assembly: WebResource("SpartansControls.fonts.glyphicons-halflings-regular.woff2", "font/woff2")]
+[assembly: WebResource("SpartansControls.fonts.fontawesome-webfont.eot", "application/vnd.ms-fontobject")]
+[assembly: WebResource("SpartansControls.fonts.fontawesome-webfont.svg", "image/svg+xml")]
+[assembly: WebResource("SpartansControls.fonts.fontawesome-webfont.ttf", "font/ttf")]
+[assembly: WebResource("SpartansControls.fonts.fontawesome-webfont.woff", "font/woff")]
+[assembly: WebResource("SpartansControls.fonts.fontawesome-webfont.woff2", "font/woff2")]
