@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -32,6 +33,18 @@ namespace SpartansControls.Tests
                 form.Add(new ByteArrayContent(file), "FileField", "notes.txt");
             form.Add(new StringContent("Send"), "Send");
             return site.Post("Default.aspx", form);
+        }
+
+        private static List<string> Urls(string page, string tagStart)
+        {
+            return Regex.Matches(page, tagStart + "=\"([^\"]+)\"").Select(m => m.Groups[1].Value.Replace("&amp;", "&")).ToList();
+        }
+
+        private List<HttpResponseMessage> Fetch(IEnumerable<string> urls, string mediaType)
+        {
+            var served = urls.Select(url => site.Client.GetAsync(url).Result).ToList();
+            Assert.All(served, response => Assert.Equal(mediaType, response.Content.Headers.ContentType?.MediaType));
+            return served;
         }
 
         [Fact]
@@ -86,11 +99,10 @@ namespace SpartansControls.Tests
         public void Scripts_AppearOnceAndAreServed_PickerScriptIsMomentThenPicker()
         {
             string page = site.Get("Default.aspx");
-            var scripts = Regex.Matches(page, "<script src=\"([^\"]+)\"").Select(m => m.Groups[1].Value.Replace("&amp;", "&")).ToList();
+            var scripts = Urls(page, "<script src");
             Assert.Equal(4, scripts.Count);
             Assert.Equal(scripts.Count, scripts.Distinct().Count());
-            var served = scripts.Select(url => site.Client.GetAsync(url).Result).ToList();
-            Assert.All(served, response => Assert.Equal("text/javascript", response.Content.Headers.ContentType?.MediaType));
+            var served = Fetch(scripts, "text/javascript");
             string modules = Path.Combine(ExampleSite.Root, "src", "node_modules");
             string expected = File.ReadAllText(Path.Combine(modules, "moment", "min", "moment.min.js"), Encoding.Latin1) + "\n"
                 + File.ReadAllText(Path.Combine(modules, "eonasdan-bootstrap-datetimepicker", "build", "js", "bootstrap-datetimepicker.min.js"), Encoding.Latin1);
@@ -101,10 +113,9 @@ namespace SpartansControls.Tests
         public void Stylesheets_AndEachFontTheyName_AreServed()
         {
             string page = site.Get("Default.aspx");
-            var styles = Regex.Matches(page, "<link href=\"([^\"]+)\"").Select(m => m.Groups[1].Value.Replace("&amp;", "&")).Distinct().ToList();
+            var styles = Urls(page, "<link href").Distinct().ToList();
             Assert.Equal(3, styles.Count);
-            var css = styles.Select(url => site.Client.GetAsync(url).Result).ToList();
-            Assert.All(css, response => Assert.Equal("text/css", response.Content.Headers.ContentType?.MediaType));
+            var css = Fetch(styles, "text/css");
             string text = string.Concat(css.Select(response => response.Content.ReadAsStringAsync().Result));
             Assert.Contains("content:\"\\f073\"", text);
             var fonts = Regex.Matches(text, "url\\('?([^)'#]+)").Select(m => m.Groups[1].Value).Distinct().ToList();
