@@ -25,6 +25,7 @@
             </sc:SearchableDropdownList>
         </div>
         <div class="form-group">File <sc:FileUpload ID="FileField" runat="server" Type="Success" /></div>
+        <div class="form-group">Photo <sc:FileUpload ID="PhotoField" runat="server" Type="Danger" Icon="fa fa-camera" Text="Choose Sam's photo" /></div>
         <asp:Button ID="Send" runat="server" Text="Send" CssClass="btn btn-primary" OnClick="Send_Click" />
         <p><asp:Label ID="Result" runat="server" /></p>
     </form>

@@ -98,9 +98,9 @@ namespace SpartansControls
             if (!string.IsNullOrEmpty(sCssClass))
                 writer.AddAttribute(HtmlTextWriterAttribute.Class, sCssClass);
 
-            // Values are placed inside single-quoted JavaScript strings. Any quote in Icon or Text
-            // ends that string.
-            string initJs = "$('.CustomFileUploader').filestyle({input: false,buttonName: '" + Style + "',iconName: '" + Icon + "',buttonText: '" + Text + "'});";
+            // Values are placed inside single-quoted JavaScript strings, so Icon and Text are
+            // escaped for them.
+            string initJs = "$('#" + ClientID + "').filestyle({input: false,buttonName: '" + Style + "',iconName: '" + HttpUtility.JavaScriptStringEncode(Icon) + "',buttonText: '" + HttpUtility.JavaScriptStringEncode(Text) + "'});";
             if (ScriptManager.GetCurrent(Page) != null)
                 ScriptManager.RegisterStartupScript(this, this.GetType(), "init" + this.ClientID, initJs, true);
             else

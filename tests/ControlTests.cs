@@ -73,11 +73,12 @@ namespace SpartansControls.Tests
         }
 
         [Fact]
-        public void FileUpload_StartsFilestyleWithTypeAndDefaults_AndReturnsPostedFile()
+        public void FileUpload_StartsEachUploaderWithItsOwnSettings_AndReturnsPostedFile()
         {
             string page = site.Get("Default.aspx");
             Assert.Contains("<input class=\"CustomFileUploader\" type=\"file\" name=\"FileField\"", page);
-            Assert.Contains("$('.CustomFileUploader').filestyle({input: false,buttonName: 'btn-success btn-sm',iconName: 'fa fa-upload',buttonText: 'Choose file'});", page);
+            Assert.Contains("$('#FileField').filestyle({input: false,buttonName: 'btn-success btn-sm',iconName: 'fa fa-upload',buttonText: 'Choose file'});", page);
+            Assert.Contains("$('#PhotoField').filestyle({input: false,buttonName: 'btn-danger btn-sm',iconName: 'fa fa-camera',buttonText: 'Choose Sam\\u0027s photo'});", page);
 
             string posted = PostDefault("", "", "Alpha", Encoding.ASCII.GetBytes("hello"));
             Assert.Contains("File: notes.txt (5 bytes)", posted);
