@@ -32,9 +32,9 @@ namespace SpartansControls
             // Style and font links are registered under fixed keys on this type, so several
             // pickers on one page emit each link only once.
             string cssRef = "<link href=\"" + Page.ClientScript.GetWebResourceUrl(GetType(), "SpartansControls.DT.base.css") + "\" type=\"text/css\" rel=\"stylesheet\" />";
-            string fontReferece = "<link href=\"" + Page.ClientScript.GetWebResourceUrl(GetType(), "SpartansControls.fonts.style.fonts.min.css") + "\" type=\"text/css\" rel=\"stylesheet\" />";
+            string fontReference = "<link href=\"" + Page.ClientScript.GetWebResourceUrl(GetType(), "SpartansControls.fonts.style.fonts.min.css") + "\" type=\"text/css\" rel=\"stylesheet\" />";
             Page.ClientScript.RegisterClientScriptBlock(GetType(), "cssFile", cssRef, false);
-            Page.ClientScript.RegisterClientScriptBlock(GetType(), "fontsAwesomeCss", fontReferece, false);
+            Page.ClientScript.RegisterClientScriptBlock(GetType(), "fontsAwesomeCss", fontReference, false);
             // Registering for postback makes the page load the posted value into this control even
             // when it is added late.
             Page.RegisterRequiresPostBack(this);

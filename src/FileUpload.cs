@@ -62,10 +62,10 @@ namespace SpartansControls
         protected override void OnInit(EventArgs e)
         {
             string cssRef = "<link href=\"" + Page.ClientScript.GetWebResourceUrl(GetType(), "SpartansControls.DT.base.css") + "\" type=\"text/css\" rel=\"stylesheet\" />";
-            string fontReferece = "<link href=\"" + Page.ClientScript.GetWebResourceUrl(GetType(), "SpartansControls.fonts.style.fonts.min.css") + "\" type=\"text/css\" rel=\"stylesheet\" />";
+            string fontReference = "<link href=\"" + Page.ClientScript.GetWebResourceUrl(GetType(), "SpartansControls.fonts.style.fonts.min.css") + "\" type=\"text/css\" rel=\"stylesheet\" />";
             // These keys are the same as the ones DatePicker and TimePicker use, but registration
             // is scoped by control type, so each control type adds its own links.
-            Page.ClientScript.RegisterClientScriptBlock(GetType(), "fontsAwesomeCss", fontReferece, false);
+            Page.ClientScript.RegisterClientScriptBlock(GetType(), "fontsAwesomeCss", fontReference, false);
             Page.ClientScript.RegisterClientScriptBlock(GetType(), "cssFile", cssRef, false);
             base.OnInit(e);
         }

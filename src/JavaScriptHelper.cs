@@ -11,7 +11,7 @@ namespace SpartansControls
     class JavaScriptHelper
     {
         private const String Jquery = "SpartansControls.js.jquery.min.js";
-        private const String FIleUploadJs = "SpartansControls.js.bootstrapfilestyle.js";
+        private const String FileUploadJs = "SpartansControls.js.bootstrapfilestyle.js";
         private const String JSelect2 = "SpartansControls.js.select2.min.js";
         private const String DatePickerJs = "SpartansControls.DT.bootstrap-datetimepicker.js";
         public static void Include_JSelect2(ClientScriptManager manager)
@@ -24,7 +24,7 @@ namespace SpartansControls
         }
         public static void IncludeFileUploadJs(ClientScriptManager manager)
         {
-            IncludeJavaScript(manager, FIleUploadJs);
+            IncludeJavaScript(manager, FileUploadJs);
         }
 
         public static void Include_JQueryMin(ClientScriptManager manager)

@@ -25,11 +25,11 @@ namespace SpartansControls
         protected override void OnInit(EventArgs e)
         {
             string cssRef = "<link href=\"" + Page.ClientScript.GetWebResourceUrl(GetType(), "SpartansControls.DT.base.css") + "\" type=\"text/css\" rel=\"stylesheet\" />";
-            string fontReferece = "<link href=\"" + Page.ClientScript.GetWebResourceUrl(GetType(), "SpartansControls.fonts.style.fonts.min.css") + "\" type=\"text/css\" rel=\"stylesheet\" />";
+            string fontReference = "<link href=\"" + Page.ClientScript.GetWebResourceUrl(GetType(), "SpartansControls.fonts.style.fonts.min.css") + "\" type=\"text/css\" rel=\"stylesheet\" />";
             // The resource names and keys match DatePicker, but registration is scoped by type, so
             // having both controls on a page still adds these links once per control type.
             Page.ClientScript.RegisterClientScriptBlock(GetType(), "cssFile", cssRef, false);
-            Page.ClientScript.RegisterClientScriptBlock(GetType(), "fontsAwesomeCss", fontReferece, false);
+            Page.ClientScript.RegisterClientScriptBlock(GetType(), "fontsAwesomeCss", fontReference, false);
             // Requires postback handling so the posted time is loaded into Text.
             Page.RegisterRequiresPostBack(this);
             base.OnInit(e);
