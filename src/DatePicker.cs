@@ -47,19 +47,17 @@ namespace SpartansControls
         /// </summary>
         public override void RenderBeginTag(HtmlTextWriter writer)
         {
-            String str = " <div class='input-group date datetimepicker col-md-12'>";
-            writer.Write(str);
+            writer.Write(" <div class='input-group date datetimepicker col-md-12'>");
             base.RenderBeginTag(writer);
 
         }
         public override void RenderEndTag(HtmlTextWriter writer)
         {
-            String str =
+            writer.Write(
 @" <span class='input-group-addon'>
                                                 <span class='" + IconClass + @"'></span>
                                             </span>
-                                        </div>";
-            writer.Write(str);
+                                        </div>");
             base.RenderEndTag(writer);
         }
         protected override void Render(HtmlTextWriter writer)

@@ -33,10 +33,9 @@ namespace SpartansControls
         }
         private static void IncludeJavaScript(ClientScriptManager manager, string resourceName)
         {
-            Type type = typeof(JavaScriptHelper);
             // The resource name has to match an embedded resource exactly, or the generated script
             // URL fails on the client.
-            manager.RegisterClientScriptResource(type, resourceName);
+            manager.RegisterClientScriptResource(typeof(JavaScriptHelper), resourceName);
         }
     }
 }

@@ -38,19 +38,17 @@ namespace SpartansControls
         {
             // Narrower col-md-5 wrapper than DatePicker. The timepicker class is what the init
             // script selects.
-            String str = " <div class='input-group date timepicker col-md-5'>";
-            writer.Write(str);
+            writer.Write(" <div class='input-group date timepicker col-md-5'>");
             base.RenderBeginTag(writer);
 
         }
         public override void RenderEndTag(HtmlTextWriter writer)
         {
-            String str =
+            writer.Write(
 @" <span class='input-group-addon'>
                                                 <span class='" + IconClass + @"'></span>
                                             </span>
-                                        </div>";
-            writer.Write(str);
+                                        </div>");
             base.RenderEndTag(writer);
         }
 
